@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using AdobePhotoElementsMetatagger.ElementsDSTableAdapters;
 
 namespace AdobePhotoElementsMetatagger
@@ -31,11 +32,16 @@ namespace AdobePhotoElementsMetatagger
                 ElementsPictureHelper pictureHelper = new ElementsPictureHelper(row);
                 _tagHelper.AddTagsToPicture(pictureHelper.Picture, pictureHelper.TagIds);
                 Console.WriteLine("Processing {0}", pictureHelper.Picture.FullFileName);
-                // Any exception during the metadata write is reported as an invalid JPEG and the
-                // loop moves on, so one bad file never stops the run.
+                // A file that can't be opened or written is reported with its own error, any other
+                // exception as an invalid JPEG, and the loop moves on, so one bad file never stops
+                // the run.
                 try
                 {
                     pictureHelper.UpdateMetaData();
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    Console.WriteLine(ex.Message);
                 }
                 catch
                 {
