@@ -61,10 +61,10 @@ namespace AdobePhotoElementsMetatagger
         private void UpdateMetaAndCopy()
         {
             string fileName = _picture.FullFileName;
-            string fileInName = _picture.FullFileName + ".tmp";
+            string tempFileName = _picture.FullFileName + ".tmp";
             // Padding reserves space in the XMP block so later in-place writes on the copy have
             // room to grow.
-            const uint denominator = 2048; // 2 kibibytes
+            const uint padding = 2048; // 2 kibibytes
 
             using (Stream originalFileStream = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
             {
@@ -76,12 +76,12 @@ namespace AdobePhotoElementsMetatagger
                 if (decoder.Frames[0] != null && decoder.Frames[0].Metadata != null)
                 {
                     BitmapMetadata metadata = decoder.Frames[0].Metadata.Clone() as BitmapMetadata;
-                    metadata.SetQuery("/xmp/PaddingSchema:Padding", denominator);
+                    metadata.SetQuery("/xmp/PaddingSchema:Padding", padding);
                     SetMetaInfo(metadata);
                     jpegEncoder.Frames.Add(BitmapFrame.Create(decoder.Frames[0], decoder.Frames[0].Thumbnail, metadata, decoder.Frames[0].ColorContexts));
                 }
 
-                using (Stream outputFileStream = System.IO.File.Open(fileInName, FileMode.Create, FileAccess.ReadWrite))
+                using (Stream outputFileStream = System.IO.File.Open(tempFileName, FileMode.Create, FileAccess.ReadWrite))
                 {
                     jpegEncoder.Save(outputFileStream);
                 }
@@ -89,7 +89,7 @@ namespace AdobePhotoElementsMetatagger
             // The original is deleted only after the temporary copy has been fully written and
             // both streams closed.
             File.Delete(fileName);
-            File.Move(fileInName, fileName);
+            File.Move(tempFileName, fileName);
         }
 
         private bool UpdateMetaInPlace()
