@@ -108,14 +108,12 @@ namespace AdobePhotoElementsMetatagger
         private void SetMetaInfo(BitmapMetadata bitmapMetadata)
         {
             // Overwrites all existing keywords with this picture's tag paths.
-            ReadOnlyCollection<string> keywords= new ReadOnlyCollection<string>(_picture.Keywords);
-            bitmapMetadata.Keywords = keywords;
+            bitmapMetadata.Keywords = new ReadOnlyCollection<string>(_picture.Keywords);
         }
 
         private bool FileExists()
         {
-            FileInfo fi = new FileInfo(_picture.FullFileName);
-            return fi.Exists;
+            return new FileInfo(_picture.FullFileName).Exists;
         }
 
         private bool TypeJpeg()
