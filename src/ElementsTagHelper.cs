@@ -91,7 +91,7 @@ namespace AdobePhotoElementsMetatagger
         }
 
         /// <summary>
-        /// Not called anywhere in the shown code.
+        /// Not called anywhere.
         /// </summary>
         private void SetTagValues(ref ElementsTag tag, ref ElementsDS.FolderTableRow row)
         {
